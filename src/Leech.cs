@@ -1,0 +1,82 @@
+using RimWorld;
+using Verse;
+using System;
+using System.Linq;
+using System.Collections.Generic;
+namespace Phenomena
+{
+    /// <summary>
+    /// Damages each target and then heals the target pawn's non-permanent hediffs, or restores hit
+    /// points when there is no caster pawn.
+    /// </summary>
+    public class Leech : Phenotype
+    {
+        public DamageDef damageType;
+        public IntRange magnitudeRange = new IntRange(0,5);
+        public int ArmorPenetration = 0;
+
+        public bool isHealth = true;
+        public bool isTend = false;
+        public bool isVampire = false;
+
+        /// <summary>
+        /// This is an instance field that is never reset, so the total grows across targets and
+        /// across calls.
+        /// </summary>
+        private int leechAmount = 0;
+        public override HashSet<string> sequence(HashSet<IntVec3> AoE, HashSet<string> ToE, IntVec3 CurPoint, HashSet<string> ExcludeToE)
+        {
+            foreach (var thingId in ToE)
+            {
+                Thing td = this.getThingOnMap(thingId);
+                if (td is Pawn)
+                {
+                    var randValue = magnitudeRange.RandomInRange;
+                    leechAmount += randValue;
+
+                    Pawn pawn = td as Pawn;
+                    pawn.TakeDamage(new DamageInfo(damageType, randValue, ArmorPenetration, -1, phenomenon.Caster, null));
+                }
+                else
+                {
+                    var randValue = magnitudeRange.RandomInRange;
+                    leechAmount += randValue;
+                    td.TakeDamage(new DamageInfo(damageType, randValue, ArmorPenetration, -1, phenomenon.Caster, null));
+                }
+                if (CasterPawn != null)
+                {
+                    Pawn pawn = td as Pawn;
+                    if (isHealth)
+                    {
+                        var count = pawn.health.hediffSet.hediffs.FindAll(s => !s.IsPermanent()).Count();
+                        if(count!= 0)
+                        {
+                            // Integer division of the running total by the number of non-permanent
+                            // hediffs. For example, 7 split across 3 hediffs heals 2 on each.
+                            var value = leechAmount / pawn.health.hediffSet.hediffs.FindAll(s => !s.IsPermanent()).Count();
+                            foreach (var hediff in pawn.health.hediffSet.hediffs.FindAll(s => !s.IsPermanent()))
+                            {
+                                hediff.Heal(value);
+                            }
+                        }
+                    }
+                    if (isTend)
+                    {
+                        pawn.health.hediffSet.hediffs.FindAll(s => (!s.IsPermanent()) && s.TendableNow()).ForEach(h =>
+                        {
+                            // Tend quality is random in the range 0..1, with a maximum of 1.
+                            h.Tended_NewTemp(Rand.Value, 1.0f);
+                        });
+                    }
+                }
+                else
+                {
+                    // Restores a fresh random roll, not the damage that was dealt.
+                    td.HitPoints += magnitudeRange.RandomInRange;
+                }
+            }
+
+            return base.sequence(AoE, ToE, CurPoint, ExcludeToE);
+        }
+    }
+}
