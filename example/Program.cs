@@ -36,7 +36,7 @@ namespace Example
                     throw new InvalidDataException("The map needs a caster C and a target X");
                 }
             }
-            catch (Exception e) when (e is IOException || e is System.Xml.XmlException || e is FormatException)
+            catch (Exception e)
             {
                 Console.Error.WriteLine(e.Message);
                 return 1;

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Phenomena;
 using Verse;
@@ -25,8 +26,22 @@ namespace Phenomena.Tests
         {
             PlayDataLoader.LoadAllPlayData();
             DefDatabase.LoadXml("<Defs><PhenomenaDef><defName>Test</defName><thingClass>Phenomena.Phenomenon</thingClass><tickerType>Normal</tickerType>" + fields + "</PhenomenaDef>" + extraDefs + "</Defs>");
+            Start("Test", rows);
+        }
+
+        /// <summary>
+        /// The def named defName from a Defs file, on the map in mapFile, both under the mod's root.
+        /// </summary>
+        public Game(string defName, string defsFile, string mapFile)
+        {
+            PlayDataLoader.LoadAllPlayData(Path.Combine(PlayDataLoader.ModRoot, defsFile));
+            Start(defName, File.ReadAllLines(Path.Combine(PlayDataLoader.ModRoot, mapFile)));
+        }
+
+        private void Start(string defName, string[] rows)
+        {
             map = MapMaker.MakeMap(rows, out caster, out target);
-            effect = Phenomenon.MakePhenomenon(DefDatabase<PhenomenaDef>.GetNamed("Test"), caster, caster.Position, target, map);
+            effect = Phenomenon.MakePhenomenon(DefDatabase<PhenomenaDef>.GetNamed(defName), caster, caster.Position, target, map);
             GenSpawn.Spawn(effect, caster.Position, map);
         }
 
