@@ -16,9 +16,6 @@ namespace Phenomena
         private int Radius;
         private int PathWidth;
         private float DeltaRadius;
-        /// <summary>
-        /// DeltaWidth is not set by any constructor, so it stays 0 and the width does not grow.
-        /// </summary>
         private float DeltaWidth = 0;
         private Map map;
 
@@ -73,6 +70,7 @@ namespace Phenomena
             this.Radius = Radius;
             this.PathWidth = PathWidth;
             this.DeltaRadius = DeltaRadius;
+            this.DeltaWidth = DeltaWidth;
             this.map = map;
 
         }

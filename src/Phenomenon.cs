@@ -201,11 +201,10 @@ namespace Phenomena
             effectivePos += SpeedVec + .5f * Accel * 60f;
             SpeedVec += Accel * 60f;
 
-            // Steers the velocity toward the target each tick and keeps its magnitude; note the
-            // extra 60 factor.
+            // Steers the velocity toward the target each tick and keeps its magnitude.
             if(Def.Target_Properties.targetLock)
             {
-                this.speedMag = this.SpeedVec.magnitude;
+                this.speedMag = this.SpeedVec.magnitude / 60;
                 this.dx = this.targetPoint.x - this.curPoint.x;
                 this.dz = this.targetPoint.z - this.curPoint.z;
 

@@ -20,7 +20,7 @@ namespace Phenomena
         public string description;
 
         public Phenomenon phenomenon;
-        public Map map => phenomenon.Map;
+        public Map map => phenomenon.map;
         public Pawn CasterPawn => phenomenon.CasterPawn;
         public virtual HashSet<string> sequence(HashSet<IntVec3> AoE, HashSet<string> ToE, IntVec3 CurPoint, HashSet<string> ExcludeToE)
         {

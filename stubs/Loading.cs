@@ -178,7 +178,8 @@ namespace Verse
         /// <summary>
         /// Starts a new game on a map made from text rows, the first row at the north edge:
         /// . ground, # wall, D closed door, d open door, C the caster (a player colonist),
-        /// P another player pawn, E an enemy pawn, T a plant, B a flammable building, X the target.
+        /// P another player pawn, E an enemy pawn, T a plant, B a flammable building, X the target,
+        /// e an enemy pawn on the target.
         /// </summary>
         public static Map MakeMap(string[] rows, out Pawn caster, out IntVec3 target)
         {
@@ -194,8 +195,8 @@ namespace Verse
                 {
                     char letter = rows[row][x];
                     IntVec3 cell = new IntVec3(x, 0, rows.Length - 1 - row);
-                    int kind = "#DdCPETB".IndexOf(letter);
-                    if (letter == 'X')
+                    int kind = "#DdCPETBe".IndexOf(letter);
+                    if (letter == 'X' || letter == 'e')
                     {
                         target = cell;
                     }
@@ -203,12 +204,12 @@ namespace Verse
                     {
                         continue;
                     }
-                    Thing thing = ThingMaker.MakeThing(DefDatabase<ThingDef>.GetNamed(new[] { "Wall", "Door", "Door", "Human", "Human", "Human", "Plant_Grass", "Shelf" }[kind]));
+                    Thing thing = ThingMaker.MakeThing(DefDatabase<ThingDef>.GetNamed(new[] { "Wall", "Door", "Door", "Human", "Human", "Human", "Plant_Grass", "Shelf", "Human" }[kind]));
                     if (thing is Building_Door door)
                     {
                         door.Open = letter == 'd';
                     }
-                    thing.SetFaction(letter == 'E' ? enemies : letter == 'C' || letter == 'P' ? Faction.OfPlayer : null);
+                    thing.SetFaction(letter == 'E' || letter == 'e' ? enemies : letter == 'C' || letter == 'P' ? Faction.OfPlayer : null);
                     GenSpawn.Spawn(thing, cell, map);
                     if (letter == 'C')
                     {
