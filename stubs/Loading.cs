@@ -162,10 +162,15 @@ namespace Verse
         }
 
         /// <summary>
-        /// Loads the stand-in's defs, then the mod's Defs/, then the given files or folders.
+        /// Loads the mod's assemblies, then the stand-in's defs, the mod's Defs/, and the given
+        /// files or folders.
         /// </summary>
         public static void LoadAllPlayData(params string[] paths)
         {
+            foreach (string dll in Directory.GetFiles(Path.Combine(ModRoot, "Assemblies"), "*.dll"))
+            {
+                Assembly.Load(AssemblyName.GetAssemblyName(dll));
+            }
             DefDatabase.all.Clear();
             IEnumerable<string> files = new[] { Path.Combine(ModRoot, "stubs", "Defs"), Path.Combine(ModRoot, "Defs") }.Concat(paths)
                 .SelectMany(p => Directory.Exists(p) ? Directory.GetFiles(p, "*.xml", SearchOption.AllDirectories).OrderBy(f => f).ToArray() : new[] { p });
