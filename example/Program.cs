@@ -26,8 +26,10 @@ namespace Example
             Map map;
             Pawn caster;
             IntVec3 target;
+            int ticks;
             try
             {
+                ticks = args.Length > 3 ? int.Parse(args[3]) : int.MaxValue;
                 PlayDataLoader.LoadAllPlayData(args[1]);
                 def = DefDatabase<PhenomenaDef>.GetNamed(args[2], false) ?? throw new InvalidDataException("No PhenomenaDef named " + args[2]);
                 map = MapMaker.MakeMap(File.ReadAllLines(args[0]), out caster, out target);
@@ -46,7 +48,6 @@ namespace Example
             Dictionary<Thing, char> letters = things.ToDictionary(t => t, t => Letter(t, caster));
             Phenomenon effect = Phenomenon.MakePhenomenon(def, caster, caster.Position, target, map);
             GenSpawn.Spawn(effect, caster.Position, map);
-            int ticks = args.Length > 3 ? int.Parse(args[3]) : int.MaxValue;
             int leftAt = -1;
             while (Find.TickManager.TicksGame < ticks && (args.Length > 3 || effect.Spawned || map.listerThings.AllThings.Any(t => t is ThingFlyer)))
             {

@@ -285,11 +285,11 @@ namespace Verse
         public IntVec3 Position;
         public int HitPoints;
         private int thingIdNumber = nextIdNumber++;
-        private Map mapIndexOrState;
+        private Map mapInt;
         private Faction factionInt;
 
-        public Map Map => mapIndexOrState;
-        public bool Spawned => mapIndexOrState != null;
+        public Map Map => mapInt;
+        public bool Spawned => mapInt != null;
         public string ThingID => def.defName + thingIdNumber;
         public Faction Faction => factionInt;
         public virtual bool FlammableNow => def.flammable;
@@ -312,7 +312,7 @@ namespace Verse
 
         public virtual void SpawnSetup(Map map, bool respawningAfterLoad)
         {
-            mapIndexOrState = map;
+            mapInt = map;
             map.listerThings.AllThings.Add(this);
         }
 
@@ -320,8 +320,8 @@ namespace Verse
         {
             if (Spawned)
             {
-                mapIndexOrState.listerThings.AllThings.Remove(this);
-                mapIndexOrState = null;
+                mapInt.listerThings.AllThings.Remove(this);
+                mapInt = null;
             }
         }
 

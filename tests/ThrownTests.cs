@@ -36,7 +36,7 @@ namespace Phenomena.Tests
             Game game = new Game(PhenotypeTests.Twice.Replace(">10<", ">5<").Replace("<Radius>4", "<Radius>1") + "<phenotypes><li Class=\"Phenomena.BLT\"><isToss>true</isToss><isBlink>true</isBlink><isLaunch>true</isLaunch><TosserDef>ThingJumper</TosserDef><TossedThingDef>Rock</TossedThingDef></li></phenotypes>",
                 new[] { "...", ".CX", "..." }, "<ThingDef><defName>Rock</defName></ThingDef>").Tick(5);
             Assert.Equal(5, game.map.listerThings.AllThings.OfType<ThingFlyer>().Count(f => f.start == game.caster.Position));
-            Assert.Empty(game.map.listerThings.AllThings.Where(t => t.def.defName == "Rock"));
+            Assert.DoesNotContain(game.map.listerThings.AllThings, t => t.def.defName == "Rock");
             game.Tick(2);
             Assert.Equal(new[] { "0,1", "1,0", "1,1", "1,2", "2,1" }, game.map.listerThings.AllThings.Where(t => t.def.defName == "Rock").Select(t => t.Position.x + "," + t.Position.z).OrderBy(c => c));
             Assert.Empty(game.map.listerThings.AllThings.OfType<ThingFlyer>());
