@@ -87,14 +87,14 @@ namespace Phenomena
 
         public static Vector3 updatePosition(int deltaTime, Vector3 Position, Vector3 Velocity, Vector3 Acceleration, bool inTicks = true)
         {
-            // Constant acceleration formula p + v*t + a*t^2/2; with inTicks the whole result,
-            // position included, is multiplied by 60.
-            return (Position + Velocity*deltaTime + .5f * Acceleration * deltaTime * deltaTime) * (inTicks ? 60f : 1);
+            // Constant acceleration formula p + v*t + a*t^2/2; with inTicks the displacement is
+            // multiplied by 60, as the phenomenon moves.
+            return Position + (Velocity*deltaTime + .5f * Acceleration * deltaTime * deltaTime) * (inTicks ? 60f : 1);
         }
         public static Vector3 updateVelocity(int deltaTime, Vector3 Velocity, Vector3 Acceleration, bool inTicks = true)
         {
-            // This is v*t + a*t, not v + a*t; with t = 1 and inTicks off it comes to v + a.
-            return (Velocity * deltaTime + Acceleration * deltaTime) * (inTicks ? 60f : 1);
+            // v + a*t, in the velocity's own units whether or not t is in ticks.
+            return Velocity + Acceleration * deltaTime;
         }
 
         /// <summary>
@@ -124,11 +124,10 @@ namespace Phenomena
             // Stops a divide by zero; a dx of zero becomes a tiny positive step, so the angle
             // points toward +x.
             dx = dx != 0 ? dx : .001f;
-            // Atan covers only half of the turn, so 3.14 is added when dx is negative; 3.14 is a
-            // bit short of pi.
+            // Atan covers only half of the turn, so pi is added when dx is negative.
             float dir =
                 (float)(Math.Atan((Target.z - origin.z) / dx)) +
-                (dx < 0f ? 3.14f : 0f);
+                (dx < 0f ? (float)Math.PI : 0f);
 
             return new Vector3(Speed * (float)Math.Cos(dir), 0, Speed * (float)Math.Sin(dir));
         }

@@ -120,16 +120,16 @@ namespace Phenomena
         {
             HashSet<string> ThingIDs = new HashSet<string>();
 
-            // With targetLock, targetPawn is always added, so it must be set; SpawnSetup leaves it
-            // null when no pawn stands on the target cell.
-            if (Def.Target_Properties.targetLock)
+            // With targetLock, the pawn on the target cell is always added; SpawnSetup leaves
+            // targetPawn null when no pawn stands there.
+            if (Def.Target_Properties.targetLock && targetPawn != null)
             {
                 ThingIDs.Add(targetPawn.ThingID);
 
             }
 
             foreach (IntVec3 c in TargetLocations)
-            {    if (c != CasterPawn.Position || Def.Target_Properties.canTargetSelf)
+            {    if (c != Caster.Position || Def.Target_Properties.canTargetSelf)
                 {
 
                     foreach (Thing g in map.thingGrid.ThingsListAt(c).FindAll(t =>
@@ -209,10 +209,13 @@ namespace Phenomena
                 this.dz = this.targetPoint.z - this.curPoint.z;
 
                 // With dx = 0 this divides by zero; float division then gives an infinity and Atan
-                // returns plus or minus pi/2.
-                this.angle =
-                    (float)Math.Atan(this.dz / this.dx) +
-                    (this.dx < 0f ? 3.14f : 0f);
+                // returns plus or minus pi/2. On the target cell itself the last angle is kept.
+                if (this.dx != 0 || this.dz != 0)
+                {
+                    this.angle =
+                        (float)Math.Atan(this.dz / this.dx) +
+                        (this.dx < 0f ? (float)Math.PI : 0f);
+                }
 
                 this.SpeedVec.x = (float)(this.speedMag * Math.Cos(angle)*60);
                 this.SpeedVec.z = (float)(this.speedMag * Math.Sin(angle)*60);
@@ -241,7 +244,7 @@ namespace Phenomena
         {
             if (Def.useDischarge)
             {
-                if (Def.endOnDischarge)
+                if (Def.endOnDischarge && Spawned)
                     this.DeSpawn();
             }
         }
@@ -293,7 +296,7 @@ namespace Phenomena
 
             this.angle =
                 (float)Math.Atan(this.dz / this.dx) +
-                (this.dx < 0f ? 3.14f : 0f);
+                (this.dx < 0f ? (float)Math.PI : 0f);
 
             this.SpeedVec.x = (float)(this.speedMag * Math.Cos(angle) * 60);
             this.SpeedVec.z = (float)(this.speedMag * Math.Sin(angle) * 60);

@@ -56,6 +56,11 @@ namespace Phenomena.Tests
             Assert.Equal(6f, moved.magnitude, 1);
             Assert.True(moved.z > 0.5f);
             Assert.Equal(10f, game.Injury(game.PawnAt(9, 1)));
+            game.Tick(15);
+            Assert.InRange(game.effect.DrawPos.x, 8f, 10.5f);
+
+            game = new Game("<TotalTime>5</TotalTime><Speed>0.01</Speed><Frequency>1</Frequency><Radius>1</Radius><DeltaRadius>0</DeltaRadius><Target_Properties><targetLock>true</targetLock></Target_Properties>" + Cut, new[] { "CE..X" }).Tick(5);
+            Assert.Equal(5f, game.Injury(game.PawnAt(1, 0)));
         }
 
         [Fact]
@@ -101,6 +106,9 @@ namespace Phenomena.Tests
             motion.updateMotion(1, new Vector3(0, 0, 2), false);
             Assert.Equal(new IntVec3(3, 0, 2), motion.PosInt);
             Assert.Equal(new IntVec3(2, 0, 2), motion.VelInt);
+            motion = new ObjectMotionParameters(new Vector3(1, 0, 1), new Vector3(0.05f, 0, 0));
+            motion.updateMotion(2, new Vector3(0, 0, 0.01f));
+            Assert.Equal(new[] { 7f, 2.2f, 0.05f, 0.02f }, new[] { motion.Pos.x, motion.Pos.z, motion.Vel.x, motion.Vel.z }.Select(v => (float)System.Math.Round(v, 3)));
 
             Vector3 aim = ObjectMotionParameters.CalculateVelocityVectorToPoint(new IntVec3(5, 0, 5), new IntVec3(2, 0, 1), 5);
             Assert.Equal(-3f, aim.x, 1);
