@@ -37,7 +37,7 @@ namespace Phenomena
                 foreach (IntVec3 target in AoE)
                 {
                     // Every flyer starts from the caster's position, whatever the target cell is.
-                    Pawn flyingPawn = CasterPawn;
+                    Thing flyingPawn = phenomenon.Caster;
                     Map map = flyingPawn.Map;
                     // One flyer for each area cell, so an area of 20 cells spawns 20 flyers on
                     // each effect tick.

@@ -20,7 +20,7 @@ namespace Phenomena
         {
             foreach (Thing t in this.map.listerThings.AllThings.FindAll(s => AoE.Contains(s.Position) && s.FlammableNow))
             {
-                FireUtility.TryStartFireIn(t.Position, CasterPawn.Map, Scale);
+                FireUtility.TryStartFireIn(t.Position, this.map, Scale);
             }
 
             // Base sequence runs after the fires are started, so any chained effect sees them

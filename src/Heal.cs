@@ -66,8 +66,8 @@ namespace Phenomena
                         }
                         else
                         {
-                            // Non-pawn targets get hit points added with no cap at MaxHitPoints.
-                            target.HitPoints += magnitudeRange.RandomInRange;
+                            // Non-pawn targets get hit points added up to MaxHitPoints.
+                            target.HitPoints = Math.Min(target.HitPoints + magnitudeRange.RandomInRange, target.MaxHitPoints);
                         }
                     }
                 }

@@ -10,8 +10,9 @@ namespace Phenomena
         public IntRange magnitudeRange = new IntRange(0,5);
         public int HurtArmorPenetration = 0;
         /// <summary>
-        /// Every id in ToE is damaged, including ones already in ExcludeToE. Each target gets its
-        /// own roll from magnitudeRange, so with the default 0..5 a hit can deal zero damage.
+        /// Every id in ToE that is still on the map is damaged, including ones already in
+        /// ExcludeToE. Each target gets its own roll from magnitudeRange, so with the default 0..5
+        /// a hit can deal zero damage.
         /// </summary>
         public override HashSet<string> sequence(HashSet<IntVec3> AoE, HashSet<string> ToE, IntVec3 CurPoint, HashSet<string> ExcludeToE)
         {
@@ -24,7 +25,7 @@ namespace Phenomena
                 {
                     Pawn pawn = td as Pawn;
                     pawn.TakeDamage(new DamageInfo(damageType, magnitudeRange.RandomInRange, HurtArmorPenetration, -1, phenomenon.Caster, null));
-                }else
+                }else if (td != null)
                 {
                     td.TakeDamage(new DamageInfo(damageType, magnitudeRange.RandomInRange, HurtArmorPenetration, -1, phenomenon.Caster, null));
                 }

@@ -26,11 +26,10 @@ namespace Phenomena
                         // When the pawn stands on the centre cell there is no outward direction,
                         // so the centre is moved one cell south.
                         if (CurPoint == p.Position) CurPoint += new IntVec3(0, 0, -1);
-                        IntVec3 variable = MapHandlerUtility.getPointRadialOutward(CurPoint.ToVector3(), p.Position.ToVector3(), 6);
-                        // The result of this call is dropped; the flyer's destination is the
-                        // unadjusted point.
-                        RCellFinder.BestOrderedGotoDestNear_NewTemp(variable,CasterPawn, s=>Phenomenon.ValidTarget(CasterPawn.Map, s));
-                        ThingFlyer ThingFlyer = ThingFlyer.MakeKnocker(DefDatabase<ThingDef>.GetNamed("ThingJumper", true), p, p.Position, variable);
+                        IntVec3 variable = MapHandlerUtility.getPointRadialOutward(CurPoint.ToVector3(), p.Position.ToVector3(), KnockbackMagnitude);
+                        // The flyer lands on the valid cell nearest the outward point.
+                        variable = RCellFinder.BestOrderedGotoDestNear_NewTemp(variable,p, s=>Phenomenon.ValidTarget(map, s));
+                        ThingFlyer ThingFlyer = ThingFlyer.MakeKnocker(flyingDef ?? DefDatabase<ThingDef>.GetNamed("ThingJumper", true), p, p.Position, variable);
 
                         if (ThingFlyer != null)
                         {

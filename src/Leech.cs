@@ -6,8 +6,8 @@ using System.Collections.Generic;
 namespace Phenomena
 {
     /// <summary>
-    /// Damages each target and then heals the target pawn's non-permanent hediffs, or restores hit
-    /// points when there is no caster pawn.
+    /// Damages each target still on the map and then heals the target pawn's non-permanent
+    /// hediffs, or restores hit points when there is no caster pawn or the target is no pawn.
     /// </summary>
     public class Leech : Phenotype
     {
@@ -20,8 +20,7 @@ namespace Phenomena
         public bool isVampire = false;
 
         /// <summary>
-        /// This is an instance field that is never reset, so the total grows across targets and
-        /// across calls.
+        /// The damage dealt to the current target; set anew for each one.
         /// </summary>
         private int leechAmount = 0;
         public override HashSet<string> sequence(HashSet<IntVec3> AoE, HashSet<string> ToE, IntVec3 CurPoint, HashSet<string> ExcludeToE)
@@ -29,6 +28,8 @@ namespace Phenomena
             foreach (var thingId in ToE)
             {
                 Thing td = this.getThingOnMap(thingId);
+                if (td == null) continue;
+                leechAmount = 0;
                 if (td is Pawn)
                 {
                     var randValue = magnitudeRange.RandomInRange;
@@ -43,7 +44,7 @@ namespace Phenomena
                     leechAmount += randValue;
                     td.TakeDamage(new DamageInfo(damageType, randValue, ArmorPenetration, -1, phenomenon.Caster, null));
                 }
-                if (CasterPawn != null)
+                if (CasterPawn != null && td is Pawn)
                 {
                     Pawn pawn = td as Pawn;
                     if (isHealth)
@@ -51,7 +52,7 @@ namespace Phenomena
                         var count = pawn.health.hediffSet.hediffs.FindAll(s => !s.IsPermanent()).Count();
                         if(count!= 0)
                         {
-                            // Integer division of the running total by the number of non-permanent
+                            // Integer division of the damage dealt by the number of non-permanent
                             // hediffs. For example, 7 split across 3 hediffs heals 2 on each.
                             var value = leechAmount / pawn.health.hediffSet.hediffs.FindAll(s => !s.IsPermanent()).Count();
                             foreach (var hediff in pawn.health.hediffSet.hediffs.FindAll(s => !s.IsPermanent()))
@@ -72,7 +73,7 @@ namespace Phenomena
                 else
                 {
                     // Restores a fresh random roll, not the damage that was dealt.
-                    td.HitPoints += magnitudeRange.RandomInRange;
+                    td.HitPoints = Math.Min(td.HitPoints + magnitudeRange.RandomInRange, td.MaxHitPoints);
                 }
             }
 

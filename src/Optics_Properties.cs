@@ -13,9 +13,8 @@ namespace Phenomena
         
         public override HashSet<string> sequence(HashSet<IntVec3> AoE, HashSet<string> ToE, IntVec3 CurPoint, HashSet<string> ExcludeToE)
         {
-            // Only OpticsOnTargets.UseOptics gates both loops. OpticsOnPath's own UseOptics is
-            // never read, so path motes appear only when target optics are on.
-            if (OpticsOnTargets.UseOptics)
+            // Each layer is gated by its own UseOptics; a layer the def leaves out throws nothing.
+            if (OpticsOnTargets?.UseOptics == true)
             {
                 foreach (var thingID in ToE)
                 {
@@ -23,7 +22,9 @@ namespace Phenomena
                     if(t!=null)
                         MoteAreaFilter(OpticsOnTargets, t.Position);
                 }
-
+            }
+            if (OpticsOnPath?.UseOptics == true)
+            {
                 // Path motes go on every AoE cell, not only on cells where a target stands.
                 foreach (var c in AoE)
                 {
@@ -35,13 +36,12 @@ namespace Phenomena
         /// <summary>
         /// Each flag is checked on its own, so one OpticsData can throw several motes on the same
         /// cell. Scale, MoteDef, MoteColor and MoteText are read only by the effects that take
-        /// them. The tornado puff uses the caster pawn's map while every other effect uses the
-        /// phenomenon's map.
+        /// them.
         /// </summary>
         public void MoteAreaFilter(OpticsData data, IntVec3 point)
         {
             if (data.UseTornadoPuff)
-                MoteMaker.ThrowTornadoDustPuff(point.ToVector3(), this.CasterPawn.Map, Rand.Value, new Color(255, 100, 100));
+                MoteMaker.ThrowTornadoDustPuff(point.ToVector3(), this.map, Rand.Value, new Color(1f, 100 / 255f, 100 / 255f));
             if (data.UseBombardment)
                 MoteMaker.MakeBombardmentMote_NewTmp(point, this.map, data.Scale);
             if (data.UsePowerBeam)
@@ -92,7 +92,7 @@ namespace Phenomena
     {
         public bool UseOptics = false;
         public ThingDef MoteDef;
-        public Color MoteColor = new Color(200, 200, 200);
+        public Color MoteColor = new Color(200 / 255f, 200 / 255f, 200 / 255f);
         public string MoteText;
         /// <summary>
         /// Passed straight to ThrowText, which uses -1 to mean its default fade time.

@@ -58,6 +58,16 @@ namespace Verse
         public static bool CanBeSeenOver(this IntVec3 c, Map map) => !c.Impassable(map) && !(c.GetEdifice(map) is Building_Door door && !door.Open);
     }
 
+    /// <summary>
+    /// Saving is not rebuilt: a reference to look up is left as it is.
+    /// </summary>
+    public static class Scribe_References
+    {
+        public static void Look<T>(ref T refee, string label, bool saveDestroyedThings = false)
+        {
+        }
+    }
+
     public struct IntRange
     {
         public int min, max;
@@ -292,6 +302,7 @@ namespace Verse
         public bool Spawned => mapInt != null;
         public string ThingID => def.defName + thingIdNumber;
         public Faction Faction => factionInt;
+        public int MaxHitPoints => def.BaseMaxHitPoints;
         public virtual bool FlammableNow => def.flammable;
         public virtual Vector3 DrawPos => Position.ToVector3Shifted();
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using MapToolBag;
 using RimWorld;
 using Verse;
 using Xunit;
@@ -38,13 +39,14 @@ namespace Phenomena.Tests
         }
 
         [Fact]
-        public void LeechHurtsThenHealsEachTargetByTheRunningTotal()
+        public void LeechHurtsThenHealsEachTargetByTheDamageDealtToIt()
         {
-            Game game = new Game(PhenotypeTests.Twice.Replace(">10<", ">5<") + "<phenotypes><li Class=\"Phenomena.Leech\"><damageType>Cut</damageType><magnitudeRange>3~3</magnitudeRange><isTend>true</isTend></li></phenotypes>", Rows);
+            Game game = new Game(PhenotypeTests.Twice.Replace(">10<", ">5<") + "<Target_Properties><EffectBuildings>true</EffectBuildings></Target_Properties><phenotypes><li Class=\"Phenomena.Leech\"><damageType>Cut</damageType><magnitudeRange>3~3</magnitudeRange><isTend>true</isTend></li></phenotypes>", Rows);
             Give(game.PawnAt(2, 0), "Burn", 10);
             Give(game.PawnAt(0, 1), "Burn", 10);
             game.Tick(6);
-            Assert.Equal(2 + 9 + 0 + 7, game.map.mapPawns.AllPawns.Sum(game.Injury));
+            Assert.Equal(2 + 9 + 2 + 9, game.map.mapPawns.AllPawns.Sum(game.Injury));
+            Assert.Equal(100, game.map.thingGrid.ThingAt<Building>(new IntVec3(2, 0, 1)).HitPoints);
             Assert.All(game.map.mapPawns.AllPawns.SelectMany(p => p.health.hediffSet.hediffs), h => Assert.True(h.tended));
         }
 
@@ -88,11 +90,26 @@ namespace Phenomena.Tests
         public void OpticsThrowsTargetMotesOnTargetsAndPathMotesOnEveryAreaCell()
         {
             Game game = new Game(Twice + "<Radius>1</Radius><phenotypes><li Class=\"Phenomena.Optics_Properties\"><OpticsOnTargets><UseOptics>true</UseOptics><UseText>true</UseText><MoteText>boo</MoteText><MoteColor>(1,0,0)</MoteColor><UseStaticMote>true</UseStaticMote><MoteDef>Mote_Danger</MoteDef><Scale>2</Scale></OpticsOnTargets>"
-                + "<OpticsOnPath><UseDustPuff>true</UseDustPuff></OpticsOnPath></li></phenotypes>", new[] { "P...", "CE.X" }).Tick(6);
+                + "<OpticsOnPath><UseOptics>true</UseOptics><UseDustPuff>true</UseDustPuff></OpticsOnPath></li></phenotypes>", new[] { "P...", "CE.X" }).Tick(6);
             Assert.Equal(new[] { "MakeStaticMote  0 0,1", "ThrowText boo 1 0,1", "MakeStaticMote  0 1,0", "ThrowText boo 1 1,0" },
                 game.map.motesThrown.Where(m => m.kind != "ThrowDustPuff").OrderByDescending(m => m.Position.z).Select(m => m.kind + " " + m.text + " " + m.color.r + " " + m.Position.x + "," + m.Position.z));
             Assert.All(game.map.motesThrown.Where(m => m.kind == "MakeStaticMote"), m => Assert.True(m.scale == 2f && m.def == ThingDefOf.Mote_Danger));
             Assert.Equal(new[] { "0,0", "0,1", "1,0" }, game.map.motesThrown.Where(m => m.kind == "ThrowDustPuff").Select(m => m.Position.x + "," + m.Position.z).OrderBy(c => c));
+        }
+
+        [Fact]
+        public void AThingThatIsNoPawnCastsThePhenotypesThatUseTheCaster()
+        {
+            Game game = new Game(Twice.Replace(">10<", ">5<") + "<phenotypes><li Class=\"Phenomena.Optics_Properties\"><OpticsOnPath><UseOptics>true</UseOptics><UseTornadoPuff>true</UseTornadoPuff></OpticsOnPath></li><li Class=\"Phenomena.Fire\" />"
+                + "<li Class=\"Phenomena.Knockback\"><isKnockback>true</isKnockback></li><li Class=\"Phenomena.BLT\"><isToss>true</isToss><TosserDef>ThingJumper</TosserDef><TossedThingDef>Rock</TossedThingDef></li></phenotypes>", Rows, "<ThingDef><defName>Rock</defName></ThingDef>");
+            Building shelf = game.map.thingGrid.ThingAt<Building>(new IntVec3(2, 0, 1));
+            game.effect.Caster = shelf;
+            game.Tick(5);
+            Assert.Equal(game.effect.TargetLocations.Count, game.map.motesThrown.Count(m => m.kind == "ThrowTornadoDustPuff"));
+            Assert.Equal(4, game.map.listerThings.AllThings.OfType<RimWorld.Fire>().Count());
+            ThingFlyer[] flyers = game.map.listerThings.AllThings.OfType<ThingFlyer>().ToArray();
+            Assert.Equal(3, flyers.Count(f => f.carried is Pawn));
+            Assert.All(flyers.Where(f => !(f.carried is Pawn)), f => Assert.Equal(shelf.Position, f.start));
         }
     }
 }

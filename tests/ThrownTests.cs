@@ -8,9 +8,10 @@ namespace Phenomena.Tests
     public class ThrownTests
     {
         [Fact]
-        public void KnockbackThrowsEachLivingTargetOnceSixCellsOutwardOrToTheLastWalkableCell()
+        public void KnockbackThrowsEachLivingTargetOnceOutwardToTheNearestValidCell()
         {
-            Game game = new Game(PhenotypeTests.Twice.Replace("<Radius>4", "<Radius>3") + "<phenotypes><li Class=\"Phenomena.Knockback\"><isKnockback>true</isKnockback></li></phenotypes>", new[]
+            Game game = new Game(PhenotypeTests.Twice.Replace("<Radius>4", "<Radius>3") + "<phenotypes><li Class=\"Phenomena.Knockback\"><isKnockback>true</isKnockback><KnockbackMagnitude>6</KnockbackMagnitude></li>"
+                + "<li Class=\"Phenomena.Hurt\"><damageType>Cut</damageType></li><li Class=\"Phenomena.Leech\"><damageType>Cut</damageType></li></phenotypes>", new[]
             {
                 "...........",
                 "....E......",
@@ -21,11 +22,11 @@ namespace Phenomena.Tests
             north.Dead = true;
             game.Tick(5);
             Assert.False(west.Spawned);
-            Assert.Equal(2, game.map.listerThings.AllThings.OfType<ThingFlyer>().Count());
+            Assert.Equal(new[] { new IntVec3(0, 0, 1), new IntVec3(10, 0, 1) }, game.map.listerThings.AllThings.OfType<ThingFlyer>().Select(f => f.dest));
             game.Tick(20);
             Assert.Equal(new[] { new IntVec3(4, 0, 2), new IntVec3(0, 0, 1), new IntVec3(10, 0, 1) }, new[] { north.Position, west.Position, east.Position });
 
-            game = new Game("<TotalTime>20</TotalTime><Speed>0.01</Speed><Frequency>1</Frequency><DeltaRadius>0</DeltaRadius><phenotypes><li Class=\"Phenomena.Knockback\"><isKnockback>true</isKnockback></li></phenotypes>",
+            game = new Game("<TotalTime>20</TotalTime><Speed>0.01</Speed><Frequency>1</Frequency><DeltaRadius>0</DeltaRadius><phenotypes><li Class=\"Phenomena.Knockback\"><isKnockback>true</isKnockback><KnockbackMagnitude>6</KnockbackMagnitude></li></phenotypes>",
                 new[] { "......", "......", "......", "......", "......", "......", "C.E..X" }).Tick(25);
             Assert.Equal(new IntVec3(2, 0, 6), game.map.mapPawns.AllPawns.Single(p => p != game.caster).Position);
         }
