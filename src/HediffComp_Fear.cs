@@ -15,8 +15,8 @@ namespace Phenomena
     class HediffComp_Fear : HediffComp
     {
         /// <summary>
-        /// Keeps the faction taken away in CompPostMake so removal can give it back; it is not
-        /// saved by CompExposeData, so a reload loses it.
+        /// Keeps the faction taken away in CompPostMake so removal can give it back; saved by
+        /// CompExposeData.
         /// </summary>
         public Faction pawnFaction = null;
         public Pawn Wearer
@@ -38,6 +38,7 @@ namespace Phenomena
 		public override void CompExposeData()
 		{
 			base.CompExposeData();
+			Scribe_References.Look(ref pawnFaction, "pawnFaction");
 
         }
 
@@ -57,8 +58,16 @@ namespace Phenomena
             this.toggleWildFaction(Wearer);
             Wearer.jobs.EndCurrentJob(JobCondition.InterruptForced);
             Wearer.jobs.ClearQueuedJobs(false);
-            this.applyjobs(Wearer);
             base.CompPostMake();
+        }
+        /// <summary>
+        /// The flee jobs are queued once the hediff is added, so they use the fleeRange that TFS
+        /// sets after making it.
+        /// </summary>
+        public override void CompPostPostAdd(DamageInfo? dinfo)
+        {
+            this.applyjobs(Wearer);
+            base.CompPostPostAdd(dinfo);
         }
         public override void CompPostPostRemoved()
         {

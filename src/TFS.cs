@@ -71,10 +71,10 @@ namespace Phenomena
                 {
                     pawn.jobs.EndCurrentJob(JobCondition.InterruptForced);
                     pawn.jobs.StopAll();
-                    // Picks a random cell in the ring between minScatterRunRange and
+                    // Picks a random valid cell in the ring between minScatterRunRange and
                     // ScatterRunRange. With the defaults of 3 and 4, only cells farther than
                     // radius 3 and within radius 4 qualify.
-                    var job = JobMaker.MakeJob(JobDefOf.Goto,GenRadial.RadialCellsAround(pawn.Position,ScatterRunRange,false).ToList().FindAll(s=>!GenRadial.RadialCellsAround(pawn.Position, minScatterRunRange, false).Contains(s)).RandomElement());
+                    var job = JobMaker.MakeJob(JobDefOf.Goto,GenRadial.RadialCellsAround(pawn.Position,ScatterRunRange,false).ToList().FindAll(s=>!GenRadial.RadialCellsAround(pawn.Position, minScatterRunRange, false).Contains(s) && Phenomenon.ValidTarget(map, s)).RandomElement());
                     pawn.jobs.StartJob(job, JobCondition.InterruptForced);
                     ExcludeToE.Add(pawn.ThingID);
                 }

@@ -95,6 +95,10 @@ namespace Verse
         {
         }
 
+        public virtual void PostAdd(DamageInfo? dinfo)
+        {
+        }
+
         public virtual void PostTick()
         {
         }
@@ -118,6 +122,11 @@ namespace Verse
                 comps.Add(comp);
                 comp.CompPostMake();
             }
+        }
+
+        public override void PostAdd(DamageInfo? dinfo)
+        {
+            comps.ForEach(comp => comp.CompPostPostAdd(dinfo));
         }
 
         public override void PostTick()
@@ -159,6 +168,10 @@ namespace Verse
         {
         }
 
+        public virtual void CompPostPostAdd(DamageInfo? dinfo)
+        {
+        }
+
         public virtual void CompPostPostRemoved()
         {
         }
@@ -182,6 +195,7 @@ namespace Verse
         {
             hediff.pawn = pawn;
             hediffSet.hediffs.Add(hediff);
+            hediff.PostAdd(null);
         }
 
         public void RemoveHediff(Hediff hediff)

@@ -33,14 +33,14 @@ namespace Phenomena.Tests
         [Fact]
         public void FearTakesTheFactionAndQueuesFleeingUntilItWearsOffThenGivesTheFactionBack()
         {
-            Game game = Run("<isFear>true</isFear><FearHediff>Phenomena_Fear</FearHediff><FearDurationInSecons>2</FearDurationInSecons>");
+            Game game = Run("<isFear>true</isFear><FearHediff>Phenomena_Fear</FearHediff><FearDurationInSecons>2</FearDurationInSecons><FearRunRange>2</FearRunRange>");
             Pawn pawn = game.PawnAt(6, 1);
             Faction enemies = pawn.Faction;
             game.Tick(5);
             Assert.Equal(2f, pawn.health.hediffSet.hediffs.Single().Severity);
             Assert.Null(pawn.Faction);
             Assert.Equal(30, pawn.jobs.jobQueue.Count);
-            Assert.All(pawn.jobs.jobQueue, job => Assert.True(job.def == JobDefOf.Goto && job.targetA.Cell.Walkable(game.map) && job.targetA.Cell.DistanceTo(pawn.Position) <= 6));
+            Assert.All(pawn.jobs.jobQueue, job => Assert.True(job.def == JobDefOf.Goto && job.targetA.Cell.Walkable(game.map) && job.targetA.Cell.DistanceTo(pawn.Position) <= 2));
             game.Tick(55);
             Assert.Equal(2f - 55f / 60, pawn.health.hediffSet.hediffs.Single().Severity, 3);
             Assert.Equal(6, game.map.motesThrown.Count(m => m.kind == "ThrowMetaIcon" && m.def == ThingDefOf.Mote_Danger));
@@ -56,6 +56,9 @@ namespace Phenomena.Tests
         {
             Game game = Run("<isScatter>true</isScatter><minScatterRunRange>2</minScatterRunRange><ScatterRunRange>3</ScatterRunRange>").Tick(5);
             Assert.All(game.map.mapPawns.AllPawns.Where(p => p != game.caster), p => Assert.InRange(p.jobs.curJob.targetA.Cell.DistanceTo(p.Position), 2.01f, 3f));
+
+            game = new Game(Once + "<phenotypes><li Class=\"Phenomena.TFS\"><isScatter>true</isScatter><minScatterRunRange>2</minScatterRunRange><ScatterRunRange>3</ScatterRunRange></li></phenotypes>", new[] { "C.E...X" }).Tick(5);
+            Assert.Equal(new IntVec3(5, 0, 0), game.PawnAt(2, 0).jobs.curJob.targetA.Cell);
         }
 
         [Fact]
