@@ -37,14 +37,14 @@ namespace Phenomena
                 foreach (IntVec3 target in AoE)
                 {
                     // Every flyer starts from the caster's position, whatever the target cell is.
-                    Thing flyingPawn = phenomenon.Caster;
-                    Map map = flyingPawn.Map;
+                    Thing caster = phenomenon.Caster;
+                    Map map = caster.Map;
                     // One flyer for each area cell, so an area of 20 cells spawns 20 flyers on
                     // each effect tick.
-                    ThingFlyer moteFlyer = ThingFlyer.MakeFlyer(TosserDef, TossedThingDef, flyingPawn.Position, target);
-                    if (moteFlyer != null)
+                    ThingFlyer flyer = ThingFlyer.MakeFlyer(TosserDef, TossedThingDef, caster.Position, target);
+                    if (flyer != null)
                     {
-                        GenSpawn.Spawn(moteFlyer, target, map);
+                        GenSpawn.Spawn(flyer, target, map);
                     }
 
                 }

@@ -34,9 +34,9 @@ namespace Phenomena
             if (isHeal)
             {
 
-                foreach (string tt in ToE)
+                foreach (string thingId in ToE)
                 {
-                    ThingWithComps target = getThingOnMap(tt);
+                    ThingWithComps target = getThingOnMap(thingId);
                     if (target != null)
                     {
                         if (target is Pawn)
@@ -45,8 +45,8 @@ namespace Phenomena
 
                             if (isHealth)
                             {
-                                var temp = pawn.health.hediffSet.hediffs.FindAll(s => !s.IsPermanent()).Count();
-                                if (temp != 0)
+                                var count = pawn.health.hediffSet.hediffs.FindAll(s => !s.IsPermanent()).Count();
+                                if (count != 0)
                                 {
                                     // Integer division: 5 points shared among 3 hediffs gives 1
                                     // each, and when there are more hediffs than points each gets

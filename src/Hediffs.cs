@@ -35,8 +35,8 @@ namespace Phenomena
                 {
                     foreach(HediffDef hd in HediffDefNames)
                     {
-                        Hediff blast = HediffMaker.MakeHediff(hd, p);
-                        p.health.AddHediff(blast);
+                        Hediff hediff = HediffMaker.MakeHediff(hd, p);
+                        p.health.AddHediff(hediff);
                         ExcludeToE.Add(p.ThingID);
                     }
                 }

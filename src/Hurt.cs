@@ -20,14 +20,14 @@ namespace Phenomena
             
             foreach (var thingId in ToE)
             {
-                Thing td = this.getThingOnMap(thingId);
-                if (td is Pawn)
+                Thing thing = this.getThingOnMap(thingId);
+                if (thing is Pawn)
                 {
-                    Pawn pawn = td as Pawn;
+                    Pawn pawn = thing as Pawn;
                     pawn.TakeDamage(new DamageInfo(damageType, magnitudeRange.RandomInRange, HurtArmorPenetration, -1, phenomenon.Caster, null));
-                }else if (td != null)
+                }else if (thing != null)
                 {
-                    td.TakeDamage(new DamageInfo(damageType, magnitudeRange.RandomInRange, HurtArmorPenetration, -1, phenomenon.Caster, null));
+                    thing.TakeDamage(new DamageInfo(damageType, magnitudeRange.RandomInRange, HurtArmorPenetration, -1, phenomenon.Caster, null));
                 }
             }
             // Passes ExcludeToE on unchanged, because this phenotype never adds ids to it.

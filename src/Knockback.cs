@@ -26,14 +26,14 @@ namespace Phenomena
                         // When the pawn stands on the centre cell there is no outward direction,
                         // so the centre is moved one cell south.
                         if (CurPoint == p.Position) CurPoint += new IntVec3(0, 0, -1);
-                        IntVec3 variable = MapHandlerUtility.getPointRadialOutward(CurPoint.ToVector3(), p.Position.ToVector3(), KnockbackMagnitude);
+                        IntVec3 destination = MapHandlerUtility.getPointRadialOutward(CurPoint.ToVector3(), p.Position.ToVector3(), KnockbackMagnitude);
                         // The flyer lands on the valid cell nearest the outward point.
-                        variable = RCellFinder.BestOrderedGotoDestNear_NewTemp(variable,p, s=>Phenomenon.ValidTarget(map, s));
-                        ThingFlyer ThingFlyer = ThingFlyer.MakeKnocker(flyingDef ?? DefDatabase<ThingDef>.GetNamed("ThingJumper", true), p, p.Position, variable);
+                        destination = RCellFinder.BestOrderedGotoDestNear_NewTemp(destination,p, s=>Phenomenon.ValidTarget(map, s));
+                        ThingFlyer flyer = ThingFlyer.MakeKnocker(flyingDef ?? DefDatabase<ThingDef>.GetNamed("ThingJumper", true), p, p.Position, destination);
 
-                        if (ThingFlyer != null)
+                        if (flyer != null)
                         {
-                            GenSpawn.Spawn(ThingFlyer, p.Position, this.map);
+                            GenSpawn.Spawn(flyer, p.Position, this.map);
                             // Marking the pawn excluded stops later ticks and later phenotypes
                             // from knocking it again.
                             ExcludeToE.Add(p.ThingID);

@@ -27,26 +27,26 @@ namespace Phenomena
         {
             foreach (var thingId in ToE)
             {
-                Thing td = this.getThingOnMap(thingId);
-                if (td == null) continue;
+                Thing thing = this.getThingOnMap(thingId);
+                if (thing == null) continue;
                 leechAmount = 0;
-                if (td is Pawn)
+                if (thing is Pawn)
                 {
                     var randValue = magnitudeRange.RandomInRange;
                     leechAmount += randValue;
 
-                    Pawn pawn = td as Pawn;
+                    Pawn pawn = thing as Pawn;
                     pawn.TakeDamage(new DamageInfo(damageType, randValue, ArmorPenetration, -1, phenomenon.Caster, null));
                 }
                 else
                 {
                     var randValue = magnitudeRange.RandomInRange;
                     leechAmount += randValue;
-                    td.TakeDamage(new DamageInfo(damageType, randValue, ArmorPenetration, -1, phenomenon.Caster, null));
+                    thing.TakeDamage(new DamageInfo(damageType, randValue, ArmorPenetration, -1, phenomenon.Caster, null));
                 }
-                if (CasterPawn != null && td is Pawn)
+                if (CasterPawn != null && thing is Pawn)
                 {
-                    Pawn pawn = td as Pawn;
+                    Pawn pawn = thing as Pawn;
                     if (isHealth)
                     {
                         var count = pawn.health.hediffSet.hediffs.FindAll(s => !s.IsPermanent()).Count();
@@ -73,7 +73,7 @@ namespace Phenomena
                 else
                 {
                     // Restores a fresh random roll, not the damage that was dealt.
-                    td.HitPoints = Math.Min(td.HitPoints + magnitudeRange.RandomInRange, td.MaxHitPoints);
+                    thing.HitPoints = Math.Min(thing.HitPoints + magnitudeRange.RandomInRange, thing.MaxHitPoints);
                 }
             }
 

@@ -16,7 +16,7 @@ namespace Phenomena
             
             
             // Visits each AoE cell but does nothing with it.
-            foreach (var char0 in AoE)
+            foreach (var cell in AoE)
             {
             }
             return base.sequence(AoE, ToE, CurPoint, ExcludeToE);
