@@ -25,8 +25,7 @@ namespace Phenomena
 
             // Base sequence runs after the fires are started, so any chained effect sees them
             // already burning.
-            HashSet<string> ret = base.sequence(AoE, ToE, CurPoint, ExcludeToE);
-            return ret;
+            return base.sequence(AoE, ToE, CurPoint, ExcludeToE);
         }
     }
 }

@@ -114,7 +114,7 @@ namespace Phenomena
         {
             // Keeps cells in sight that lie between fleeRange-2 and fleeRange; with the default 5
             // that is a ring from 3 to 5 cells out.
-            List<IntVec3> possibleCells = GenRadial.RadialCellsAround(pawn.Position, fleeRange, false).ToList().FindAll(s => GenSight.LineOfSight(pawn.Position, s, pawn.Map, false) && !GenRadial.RadialCellsAround(pawn.Position, Math.Max(fleeRange-2,0), false).Contains(s)).ToList();
+            List<IntVec3> possibleCells = GenRadial.RadialCellsAround(pawn.Position, fleeRange, false).ToList().FindAll(s => GenSight.LineOfSight(pawn.Position, s, pawn.Map, false) && !GenRadial.RadialCellsAround(pawn.Position, Math.Max(fleeRange-2,0), false).Contains(s));
             // An empty ring, for example a pawn boxed in on all sides, leaves RandomElement
             // nothing to choose from.
             IntVec3 randomElement = possibleCells.RandomElement();

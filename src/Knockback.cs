@@ -43,8 +43,7 @@ namespace Phenomena
                 }
             }
 
-            HashSet<string> ret = base.sequence(AoE, ToE, CurPoint, ExcludeToE);
-            return ret;
+            return base.sequence(AoE, ToE, CurPoint, ExcludeToE);
         }
 
     }

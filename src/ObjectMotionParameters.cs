@@ -138,7 +138,7 @@ namespace Phenomena
             // The radius grows with time and is cut to an int; for example 2 + 1.1*3 = 5.3 gives
             // 5.
             int tmpRadius = (int)(Radius + DeltaRadius * time);
-            int tmpWidth = (int)(PathWidth + DeltaWidth * time); ;
+            int tmpWidth = (int)(PathWidth + DeltaWidth * time);
 
             foreach (string Shape in Shapes)
             {

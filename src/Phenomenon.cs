@@ -167,8 +167,6 @@ namespace Phenomena
         /// </summary>
         public void getAllPath()
         {
-            HashSet<IntVec3> list = new HashSet<IntVec3>();
-
             Vector3 TmpPos = new Vector3();
             for (int dt = 0; dt <= Def.TotalTime; dt++)
             {
@@ -227,8 +225,8 @@ namespace Phenomena
             // ticks, so the area first stretches and then travels.
             if (Def.isWave && pathTime > (Def.WaveLength/speedMag/60))
             {
-                origin.x += (float)(SpeedVecO.x + .5f * Accel.x * 60);
-                origin.z += (float)(SpeedVecO.z + .5f * Accel.z * 60);
+                origin.x += SpeedVecO.x + .5f * Accel.x * 60;
+                origin.z += SpeedVecO.z + .5f * Accel.z * 60;
 
                 SpeedVecO.x += Accel.x * 60;
                 SpeedVecO.z += Accel.z * 60;
@@ -265,8 +263,8 @@ namespace Phenomena
             motion.Pos0 = origin;
             curPoint = origin.ToIntVec3();
             effectivePos = origin;
-            this.dx = (float)(targetPoint.x - origin.x);
-            this.dz = (float)(targetPoint.z - origin.z);
+            this.dx = targetPoint.x - origin.x;
+            this.dz = targetPoint.z - origin.z;
             // When origin is on the target, the caster's position is used for the direction
             // instead.
             if (dx == 0 && dz == 0)
