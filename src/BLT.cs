@@ -37,14 +37,12 @@ namespace Phenomena
                 foreach (IntVec3 target in AoE)
                 {
                     // Every flyer starts from the caster's position, whatever the target cell is.
-                    Thing caster = phenomenon.Caster;
-                    Map map = caster.Map;
                     // One flyer for each area cell, so an area of 20 cells spawns 20 flyers on
                     // each effect tick.
-                    ThingFlyer flyer = ThingFlyer.MakeFlyer(TosserDef, TossedThingDef, caster.Position, target);
+                    ThingFlyer flyer = ThingFlyer.MakeFlyer(TosserDef, TossedThingDef, phenomenon.Caster.Position, target);
                     if (flyer != null)
                     {
-                        GenSpawn.Spawn(flyer, target, map);
+                        GenSpawn.Spawn(flyer, target, this.map);
                     }
 
                 }

@@ -19,17 +19,13 @@ namespace Phenomena
         public bool isTend = false;
         public bool isVampire = false;
 
-        /// <summary>
-        /// The damage dealt to the current target; set anew for each one.
-        /// </summary>
-        private int leechAmount = 0;
         public override HashSet<string> sequence(HashSet<IntVec3> AoE, HashSet<string> ToE, IntVec3 CurPoint, HashSet<string> ExcludeToE)
         {
             foreach (var thingId in ToE)
             {
                 Thing thing = this.getThingOnMap(thingId);
                 if (thing == null) continue;
-                leechAmount = 0;
+                int leechAmount = 0;
                 if (thing is Pawn)
                 {
                     var randValue = magnitudeRange.RandomInRange;
